@@ -1,0 +1,46 @@
+using Barebones.MasterServer;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class TeleportObject : MonoBehaviour
+{
+    [SerializeField]
+    public string DestinationCellID;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    void FixedUpdate()
+    {
+
+    }
+
+	private void OnTriggerEnter2D( Collider2D collision)
+	{
+        if(collision.gameObject == PlayerInfo.Instance.LocalPlayer.gameObject)
+        {
+            UI_Actions.Instance.ShowLoadingMenu();
+
+            var manager = FindObjectOfType<NetworkManager>();
+            var packet = new CellChangeRequestPacket
+                {
+                    Username = PlayerInfo.Instance.accInfo.Username,
+                    CellID = DestinationCellID,
+                    CellPos = "0,0,0"
+                };
+            Msf.Client.Connection.SendMessage(100, packet,
+                (status, response) =>
+                {
+                    if (status != Barebones.Networking.ResponseStatus.Success)
+                    {
+                        Logs.Error(string.Format("Failed to teleport user '{0}' to zone '{1}': " + response.AsString(), PlayerInfo.Instance.accInfo.Username, packet.CellID));
+                        return;
+                    }
+                    manager.client.Disconnect();
+                });
+        }
+	}
+}
