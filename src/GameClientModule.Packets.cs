@@ -4,7 +4,7 @@ using Barebones.Networking;
 using Sovereign;
 using UnityEngine;
 
-public class GameClientModule : ServerModuleBehaviour
+public partial class GameClientModule : ServerModuleBehaviour
 {
     /// <summary>
     /// Client and server must use the same values for these codes.

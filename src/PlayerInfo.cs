@@ -3,7 +3,7 @@ using Sovereign;
 using Barebones.MasterServer;
 
 public class PlayerInfo : MonoBehaviour {
-    public Player LocalPlayer;
+    public PlayerNetworkBehaviour LocalPlayer;
     public static PlayerInfo Instance
     {
         get

@@ -1,6 +1,7 @@
 using Barebones.MasterServer;
 using UnityEngine;
 using UnityEngine.Networking;
+using CellChangeRequestPacket = Sovereign.PacketTypes.PlayerInfoPacket;
 
 public class TeleportObject : MonoBehaviour
 {

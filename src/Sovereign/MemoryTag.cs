@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Sovereign {
 	//individual memory blocks that are stored in files	
+	[System.Serializable]
 	public class SingleMemory : MJSON { //contains a collection of MemoryTags
 		/// <summary>
 		/// Only the first constructor creates this list; the others store the passed list as is, so
@@ -131,6 +132,7 @@ namespace Sovereign {
 	}
 
 	//sub tag in a single memory
+	[System.Serializable]
 	public class MemoryTag : MJSON {
 		
 		[GizmoSerialize] public string Tag;

@@ -40,7 +40,7 @@ namespace Sovereign
 
             CellHelper.RegisterHandlersForClient(client);
 
-            PlayerInfo.Instance.LocalPlayer = gameObject.GetComponent<Player>();
+            PlayerInfo.Instance.LocalPlayer = gameObject.GetComponent<PlayerNetworkBehaviour>();
 
             //Sends a network message to the server. The player is loaded assuming the cell is cached on the server
             client.Send(103, new NetworkSystem.StringMessage(PlayerInfo.Instance.accInfo.Username));

@@ -19,9 +19,11 @@ namespace Sovereign.Creature {
 			PathTarget = Instantiate(GameObject.Find("/Target")); //create a path target object for pathfinding to travel to
 
 			searcher = gameObject.GetComponent<Movement> (); //set the pathfinder object reference
+			searcher.target = PathTarget.transform;
 			// The instance ID is cast from int to uint, so negative Unity instance IDs wrap to
 			// large values.
 			creature.InstanceID = (uint) gameObject.GetInstanceID ();
+			CreatureManager.m_instanceMap[creature.InstanceID] = gameObject;
 
 		}
 

@@ -412,7 +412,7 @@ namespace Sovereign.Creature {
 						NewAction (action);
 					}
 				} else {
-					action.Priority = LowestPriority; //set new priority of action
+					action.Priority = AvailablePriority; //set new priority of action
 					if(!InTaskList(action))
 						NewAction (action);
 				}	
@@ -475,6 +475,7 @@ namespace Sovereign.Creature {
 				// The stop call already removed the current task; this drops the rest without
 				// calling their stop routines.
 				TaskList.Clear();
+				CurrentTask = null; //the stop above picked the next task from the rest
 			}
 
 			//run the task list
@@ -674,8 +675,8 @@ namespace Sovereign.Creature {
 				BinaryFormatter bf = new BinaryFormatter();
 				using (var ms = new MemoryStream())
 				{
-					// BinaryFormatter needs every field type, including SingleMemory and
-					// SingleAction, to be marked Serializable or this throws.
+					// BinaryFormatter needs every field type to be Serializable; SingleMemory,
+					// MemoryTag and SingleAction are marked so.
 					bf.Serialize(ms, this);
 					return ms.ToArray();
 				}

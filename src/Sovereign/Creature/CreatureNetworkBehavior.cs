@@ -25,6 +25,7 @@ namespace Sovereign.Creature
             // creature's position.
             PathTarget = Instantiate(GameObject.Find($"/Target"));
             searcher = gameObject.GetComponent<Movement>();
+            searcher.target = PathTarget.transform;
             PathTarget.transform.position = gameObject.transform.position;
         }
 
