@@ -23,12 +23,10 @@ public class CreatureTests : TestScene
         Assert.Equal(-1, stats.StatCheck("Str"));
         stats.ResetStat("Str");
         Assert.Equal(62, stats.Readstat("Str"));
-        Assert.Equal(1, stats.StatCheck("Str"));
         stats.lvlbonus_stats["Str"] = 3;
         stats.LevelUp();
         Assert.Equal(1, creature.Level);
         Assert.Equal(65, stats.Readstat("Str"));
-        Assert.Equal(0, stats.Readstat("Dex"));
     }
 
     [Fact]

@@ -17,11 +17,16 @@ public abstract class TestScene
 
     protected TestScene()
     {
+        Reset();
+        Console.SetOut(log);
+    }
+
+    private static void Reset()
+    {
         Engine.Clear();
         NetworkServer.Shutdown();
         CreatureManager.m_instanceMap.Clear();
         CreatureManager.m_networkIDMap.Clear();
-        Console.SetOut(log);
     }
 
     protected static void Steps(int frames)
@@ -56,14 +61,16 @@ public abstract class TestScene
             new Dictionary<string, object> { { "name", name }, { "schema", schema } });
     }
 
-    // The example's start: the scene, the host and its first frame, then the player admitted.
-    protected static SovereignNetworkManager Host(string cellName)
+    // The example's start on a new scene: the host and its first frame, then the player admitted.
+    protected static SovereignNetworkManager Host(string cellName, bool admit = true)
     {
+        Reset();
         Scene.Build(cellName, "Ana");
         var manager = UnityEngine.Object.FindObjectOfType<SovereignNetworkManager>();
         manager.StartHost();
         Engine.Step(1 / 30f);
-        manager.GameRoom.AdmitPlayer(manager.client.connection, "Ana");
+        if (admit)
+            manager.GameRoom.AdmitPlayer(manager.client.connection, "Ana");
         return manager;
     }
 }

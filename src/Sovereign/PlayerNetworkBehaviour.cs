@@ -93,8 +93,7 @@ namespace Sovereign
         private void OnEnable()
         {
 
-            if (!isLocalPlayer)
-                return;
+            // UNet sets isLocalPlayer after OnEnable: every player subscribes, MoveToTarget checks it.
 
 
             Touch_Inputs.OnRelease += MoveToTarget;
