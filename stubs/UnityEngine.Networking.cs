@@ -113,7 +113,6 @@ namespace UnityEngine.Networking
 
     public class NetworkMessage
     {
-        public short msgType;
         public NetworkConnection conn;
         public NetworkReader reader;
 
@@ -135,7 +134,7 @@ namespace UnityEngine.Networking
             }
             try
             {
-                handler(new NetworkMessage { msgType = msgType, conn = conn, reader = new NetworkReader(bytes) });
+                handler(new NetworkMessage { conn = conn, reader = new NetworkReader(bytes) });
             }
             catch (Exception e)
             {
