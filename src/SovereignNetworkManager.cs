@@ -81,6 +81,12 @@ public class SovereignNetworkManager : NetworkManager
         SingleAction Command = new SingleAction(0f);
         MJSONFunctions.JSONDeserialize(Command, CommandMessage.Action);
 
+        //only the sender's own player may give it, to a creature that the server holds
+        UnetMsfPlayer giver;
+        if (!CreatureManager.m_playerIDMap.TryGetValue(Command.ActionGiver, out giver) || giver.Connection != netmsg.conn
+            || !CreatureManager.m_networkIDMap.ContainsKey(CommandMessage.Target))
+            return;
+
         var creature = CreatureManager.GetNetworkCreatureBase(CommandMessage.Target);
         creature.creature.behavior.GiveRequest(Command);
     }

@@ -37,7 +37,8 @@ public class TeleportObject : MonoBehaviour
                 {
                     if (status != Barebones.Networking.ResponseStatus.Success)
                     {
-                        Logs.Error(string.Format("Failed to teleport user '{0}' to zone '{1}': " + response.AsString(), PlayerInfo.Instance.accInfo.Username, packet.CellID));
+                        Logs.Error(string.Format("Failed to teleport user '{0}' to zone '{1}': {2}", PlayerInfo.Instance.accInfo.Username, packet.CellID, response.AsString()));
+                        UI_Actions.Instance.LoadingMenu.SetActive(false);
                         return;
                     }
                     manager.client.Disconnect();

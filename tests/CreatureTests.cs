@@ -127,6 +127,7 @@ public class CreatureTests : TestScene
         Steps(5);
         Assert.Contains("Idle Stop", log.ToString());
         Assert.Empty(stuck.creature.behavior.TaskList);
+        stuck.creature.Follow(Constants.ACTIONSTOP); // no current task: nothing to stop
     }
 
     [Fact]

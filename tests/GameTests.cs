@@ -51,6 +51,10 @@ public class GameTests : TestScene
 
         manager.client.Send(103, new NetworkSystem.StringMessage("Bo"));
         Assert.Contains("No player for SendDetails", log.ToString());
+
+        // another player joining leaves the host's camera on its own player
+        manager.GameRoom.AdmitPlayer(new NetworkConnection(), "Bo");
+        Assert.Same(Player.transform, Camera.main.GetComponent<SmoothCamera2d>().target);
     }
 
     [Fact]
@@ -70,7 +74,7 @@ public class GameTests : TestScene
     {
         Host("Plaza");
         List<Vassal> vassals = Vassals();
-        Assert.NotEmpty(vassals);
+        Assert.Single(vassals);
         Assert.All(vassals, vassal => Assert.Equal(Player.netId.Value, vassal.Owner));
 
         Click(700, 300);
@@ -109,7 +113,7 @@ public class GameTests : TestScene
     [Fact]
     public void CommandSentToTheServerMovesTheVassal()
     {
-        Host("Plaza");
+        SovereignNetworkManager manager = Host("Plaza");
         Steps(5);
         Vassal vassal = Vassals()[0];
         var destination = new Vector3(-4, -3, 0);
@@ -124,6 +128,17 @@ public class GameTests : TestScene
             closest = Math.Min(closest, Distance(vassal.transform.position, destination));
         }
         Assert.InRange(closest, 0, 1.5f);
+
+        // a command in another player's name, or to no creature, is refused
+        manager.GameRoom.AdmitPlayer(new NetworkConnection(), "Bo");
+        Vassal bosVassal = Vassals().Single(other => other.Owner != Player.netId.Value);
+        SingleAction forged = ActionFactory.MoveAction(destination, bosVassal.Owner);
+        forged.ActionTarget = bosVassal.netId.Value;
+        Player.SendCommand(forged);
+        Assert.DoesNotContain(forged, bosVassal.creature.behavior.TaskList);
+        action.ActionTarget = 999;
+        Player.SendCommand(action);
+        Assert.DoesNotContain("Error", log.ToString());
     }
 
     [Fact]
@@ -142,6 +157,7 @@ public class GameTests : TestScene
         Steps(60);
         Assert.Contains("Failed to teleport user 'Ana' to zone 'Nowhere': cell 'Nowhere' does not exist", log.ToString());
         Assert.Contains("Ana", manager.GameRoom.GetPlayers().Keys);
+        Assert.False(UI_Actions.Instance.LoadingMenu.activeSelf);
     }
 
     [Fact]

@@ -45,7 +45,8 @@ namespace Sovereign
             //Sends a network message to the server. The player is loaded assuming the cell is cached on the server
             client.Send(103, new NetworkSystem.StringMessage(PlayerInfo.Instance.accInfo.Username));
 
-            LoadVassal();
+            if (!isServer) //on a host, OnStartServer has already loaded the vassal
+                LoadVassal();
         }
 
         public override void OnStartServer()
@@ -56,7 +57,8 @@ namespace Sovereign
 
             CreatureManager.m_playerIDMap[netId.Value] = MsfPlayer;
 
-            Camera.main.GetComponent<SmoothCamera2d>().target = gameObject.transform;
+            if (!Camera.main.GetComponent<SmoothCamera2d>().target) //a host's camera stays on its own player
+                Camera.main.GetComponent<SmoothCamera2d>().target = gameObject.transform;
             CmdLoadVassal();
         }
 

@@ -148,7 +148,7 @@ namespace Sovereign.Creature {
 			/// </summary>
 			public void LevelUp() {
 				creature.Level++;
-				foreach (KeyValuePair<string,int> entry in stats) {
+				foreach (KeyValuePair<string,int> entry in stats.ToList()) { //a copy: Unity's runtime throws when the enumerated table is written
 					ModifyPermanent (entry.Key, lvlbonus_stats [entry.Key]);
 				}
 			}
@@ -598,11 +598,9 @@ namespace Sovereign.Creature {
 			}
 
 			public void Follow(int status) {
-				// Reads CurrentTask before the null check in the stop branch, so a null current
-				// task throws on the next line.
 				SingleAction task = CurrentTask; //always reference the current task
 				NetworkCreature creaturepointer = CreatureManager.GetNetworkCreatureBase(creature.InstanceID);
-				uint target = task.ActionTargetInstance;
+				uint target = task != null ? task.ActionTargetInstance : 0; //a stop with no current task has nothing to stop
 
 				if (status == 1) { 
 
