@@ -40,9 +40,5 @@ namespace Sovereign
         {
 
         }
-        private void UNetVersion()
-        {
-
-        }
     }
 }

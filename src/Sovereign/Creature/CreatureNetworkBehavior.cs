@@ -61,19 +61,10 @@ namespace Sovereign.Creature
             // to iso XY.
             gameObject.GetComponent<IsoObject>().position = CellHelper.world.WorldToIsoXY(gameObject.transform.position);
         }
-
-
-        private void UNetVersion()
-        {
-
-        }
     }
 
 
     public class NetworkCreatureBase : CreatureBase
     {
-        public NetworkCreatureBase() : base()
-        {
-        }
     }
 }
