@@ -32,7 +32,7 @@ public class TeleportObject : MonoBehaviour
                     CellID = DestinationCellID,
                     CellPos = "0,0,0"
                 };
-            Msf.Client.Connection.SendMessage(100, packet,
+            Msf.Client.Connection.SendMessage(GameClientModule.SRVChangeCellRequest, packet,
                 (status, response) =>
                 {
                     if (status != Barebones.Networking.ResponseStatus.Success)

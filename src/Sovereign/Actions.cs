@@ -14,9 +14,9 @@ namespace Sovereign {
 	//handles creating SingleAction
 	public static class ActionFactory {
 		//creates a new move action
-		public static SingleAction MoveAction(Vector3 Target, uint ActionGiverID, int status = 1, int priority = 0) {
+		public static SingleAction MoveAction(Vector3 Target, uint ActionGiverID, int status = Constants.ACTIONSTART, int priority = 0) {
 			// The priority argument is never applied; the action keeps its default priority until
-			// Behavior assigns one. Status 1 means start to the routines.
+			// Behavior assigns one.
 			SingleAction action = new SingleAction(0) {
 				ActionName = "Move",
 				ActionRoutine = "Move",
@@ -30,7 +30,7 @@ namespace Sovereign {
 		}
 
 		//creates a new follow action
-		public static SingleAction FollowAction(uint TargetID, uint ActionGiverID, int status = 1, int priority = 0) {
+		public static SingleAction FollowAction(uint TargetID, uint ActionGiverID, int status = Constants.ACTIONSTART, int priority = 0) {
 			// As with MoveAction, priority is ignored here and only status and giver are stored on
 			// the new action.
 			SingleAction action = new SingleAction(0) { 

@@ -87,7 +87,7 @@ namespace Sovereign
 
             //Create and call a Follow command for the Vassal
             SingleAction action;
-            action = ActionFactory.FollowAction(netId.Value, netId.Value, 1, 0);
+            action = ActionFactory.FollowAction(netId.Value, netId.Value, Constants.ACTIONSTART, 0);
             script.creature.behavior.GiveRequest(action);
 
         }
@@ -148,7 +148,7 @@ namespace Sovereign
             {
                 
                 SingleAction action;
-                action = ActionFactory.FollowAction(netId.Value, netId.Value, 1, 0);
+                action = ActionFactory.FollowAction(netId.Value, netId.Value, Constants.ACTIONSTART, 0);
 
                 foreach(var obj in CreatureManager.m_networkIDMap)
                 {

@@ -558,14 +558,14 @@ namespace Sovereign.Creature {
 				NetworkCreature creaturepointer = CreatureManager.GetNetworkCreatureBase(creature.InstanceID);
 				GameObject gameobjectpointer = CreatureManager.GetNetworkCreature (creature.InstanceID);
 
-				// Status 1 start, 0 run, anything else stop, matching the routine calls above.
-				if (status == 1) { //status 1, start
+				// Anything but start or run stops, matching the routine calls above.
+				if (status == Constants.ACTIONSTART) { //start
 					//pass the pathfinding target
 					creaturepointer.PathTarget.transform.position = CurrentTask.ActionTargetLocation;
 
 					creaturepointer.searcher.ForceSearchPath ();
 
-				} else if (status == 0) { //status 0, run
+				} else if (status == Constants.ACTIONRUN) { //run
 					//run checks
 
 					if (creaturepointer.distanceToTarget < 1.5f) {
@@ -587,7 +587,7 @@ namespace Sovereign.Creature {
 						}
 					}
 
-				} else { //status 2, stop
+				} else { //stop
 					// Stopping retargets the path to the creature's own position so it halts in
 					// place.
 					creaturepointer.PathTarget.transform.position = creaturepointer.transform.position;
@@ -602,12 +602,12 @@ namespace Sovereign.Creature {
 				NetworkCreature creaturepointer = CreatureManager.GetNetworkCreatureBase(creature.InstanceID);
 				uint target = task != null ? task.ActionTargetInstance : 0; //a stop with no current task has nothing to stop
 
-				if (status == 1) { 
+				if (status == Constants.ACTIONSTART) { 
 
 					//pass the pathfinding target
 					creaturepointer.PathTarget.transform.position = CreatureManager.GetNetworkCreature (target).transform.position;
 
-				} else if (status == 0) { //status 0, run
+				} else if (status == Constants.ACTIONRUN) { //run
 
 					//pass the pathfinding target
 					creaturepointer.PathTarget.transform.position = CreatureManager.GetNetworkCreature (target).transform.position;
@@ -615,11 +615,11 @@ namespace Sovereign.Creature {
 					// Beyond 2 units a new move order is queued toward the target's current
 					// position.
 					if (creaturepointer.distanceToTarget > 2f) {
-						NewAction (ActionFactory.MoveAction (CreatureManager.GetNetworkCreature (target).transform.position, CurrentTask.ActionGiver, 1, CurrentTask.Priority));
+						NewAction (ActionFactory.MoveAction (CreatureManager.GetNetworkCreature (target).transform.position, CurrentTask.ActionGiver, Constants.ACTIONSTART, CurrentTask.Priority));
 					}
 
 
-				} else if (CurrentTask != null) { //status 2, stop
+				} else if (CurrentTask != null) { //stop
 					RemoveTask (CurrentTask);
 				}
 			}
