@@ -78,7 +78,7 @@ namespace Sovereign
 
             //Store NetworkID of owning player
             script.Owner = netId.Value;
-            Debug.Log("Owner: " + vassal.GetComponent<Vassal>()._owner);
+            Debug.Log("Owner: " + script._owner);
             NetworkServer.Spawn(vassal);
 
 
@@ -86,8 +86,7 @@ namespace Sovereign
             vassal.SetActive(true);
 
             //Create and call a Follow command for the Vassal
-            SingleAction action;
-            action = ActionFactory.FollowAction(netId.Value, netId.Value, Constants.ACTIONSTART, 0);
+            SingleAction action = ActionFactory.FollowAction(netId.Value, netId.Value, Constants.ACTIONSTART, 0);
             script.creature.behavior.GiveRequest(action);
 
         }
@@ -146,10 +145,6 @@ namespace Sovereign
 
             if (Input.GetMouseButtonDown(1))
             {
-                
-                SingleAction action;
-                action = ActionFactory.FollowAction(netId.Value, netId.Value, Constants.ACTIONSTART, 0);
-
                 foreach(var obj in CreatureManager.m_networkIDMap)
                 {
                     Debug.Log("ID: " + obj.Key + ", Name: " + obj.Value.name);

@@ -683,9 +683,7 @@ namespace Sovereign.Creature {
 			public String getJSON() {
 				// JsonUtility skips Dictionary fields, so the stat tables do not appear in the
 				// JSON.
-				string json = JsonUtility.ToJson(this, true);
-
-				return json;
+				return JsonUtility.ToJson(this, true);
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace Sovereign.Creature
         {
             // Each creature gets its own copy of the scene object at /Target, starting at the
             // creature's position.
-            PathTarget = Instantiate(GameObject.Find($"/Target"));
+            PathTarget = Instantiate(GameObject.Find("/Target"));
             searcher = gameObject.GetComponent<Movement>();
             searcher.target = PathTarget.transform;
             PathTarget.transform.position = gameObject.transform.position;
